@@ -55,6 +55,11 @@ namespace update.g_toolbox
             }
 
             wget.WaitForExit();
+            if (wget.ExitCode != 0)
+            {
+                Console.WriteLine($"Download failed, wget exit code {wget.ExitCode}");
+                Environment.Exit(wget.ExitCode); // Nothing to extract
+            }
 
             // Extract the archive
             ZipFile.ExtractToDirectory(outputZipFile, extractPath);
