@@ -70,7 +70,7 @@ namespace update.g_toolbox
             }
 
             // Run the updated toolbox
-            Environment.CurrentDirectory = @"C:\Quarolix\update.toolbox\Files";
+            Environment.CurrentDirectory = extractPath;
             Process.Start(toolboxPath);
             Environment.Exit(0);
         }
